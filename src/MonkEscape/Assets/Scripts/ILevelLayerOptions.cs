@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface ILevelLayerOptions
+{
+    string[] GetOptions();
+    int GetCurrentOption();
+    void ApplyOption(int option);
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IObjectPool
+{
+	GameObject GetPrefab();
+	void Take(PooledObject element);
+}

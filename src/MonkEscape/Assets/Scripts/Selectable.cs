@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface Selectable{
+	void SetUIPosition(Transform transform);
+
+	void Show();
+	void Hide();
+}
