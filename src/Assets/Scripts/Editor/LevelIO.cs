@@ -194,7 +194,7 @@ public class LevelIO
         string[] levelPaths = Directory.GetFiles(Application.persistentDataPath);
         foreach (string levelPath in levelPaths)
         {
-            var pathParts = levelPath.Split('\\');
+            var pathParts = levelPath.Split('\\', Path.DirectorySeparatorChar);
 
             string levelName = pathParts[pathParts.Length - 1];
 
