@@ -121,7 +121,7 @@ static class Program
         {
             return;
         }
-        string what = Describe(o);
+        string what = Describe(o) ?? (depth == 0 ? "" : null);
         if (what != null)
         {
             screen.Append(new string(' ', 2 * depth)).Append(o.name).Append(what).AppendLine();
@@ -228,6 +228,8 @@ static class Program
         {
             screen.Append("effect ").Append(o.name).Append(" at ").AppendLine(Position(o.transform.position));
         }
+        Vector3 camera = CameraManager.activeCamera.transform.position;
+        screen.AppendLine("camera " + CameraManager.activeCamera.name + " at (" + camera.x.ToString("F1") + ", " + camera.y.ToString("F1") + ", " + camera.z.ToString("F1") + ")");
         GameObject placement = GameObject.Find("BlockPlacementVisual");
         if (placement != null)
         {
