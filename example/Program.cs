@@ -216,9 +216,11 @@ static class Program
                 Image mallet = (Image)Field(bar, "malletImage");
                 screen.Append(" hearts ").Append(hearts.Count(h => h.sprite.name == "HeartFull")).Append('/').Append(hearts.Count);
                 screen.Append(mallet.gameObject.activeSelf ? " " + mallet.sprite.name : "").Append(unit.dead ? " dead" : "").Append(unit.Stunned() ? " stunned" : "");
+                Animator arms = (Animator)Field(unit.animations, "armsAnimator");
+                screen.Append(" pose ").Append(arms.nextState ?? arms.currentState).Append(arms.triggers.Count > 0 ? " (" + string.Join(", ", arms.triggers) + ")" : "");
                 if (unit.CurrentAction != null)
                 {
-                    screen.Append(" action ").Append(unit == null ? "" : unit.CurrentAction == unit.PrimaryAction ? "primary" : unit.CurrentAction == unit.SecondaryAction ? "secondary" : unit.CurrentAction == unit.PrimaryCombo ? "primary combo" : "secondary combo");
+                    screen.Append(" action ").Append(unit.CurrentAction == unit.PrimaryAction ? "primary" : unit.CurrentAction == unit.SecondaryAction ? "secondary" : unit.CurrentAction == unit.PrimaryCombo ? "primary combo" : "secondary combo");
                     screen.Append(" (").Append(unit.CurrentAction.currentStage.type).Append(')');
                 }
             }

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 // Launches a missile from the pool at the stage's start, from the caster plus the action's offset, along its direction.
+// It flies through units: its components (a delayed explosion) end it after an impact.
 public class LaunchMissileComponent : ActionComponent{
     public LaunchMissileComponent(Unit caster, ObjectPool<Missile> pool, MissileComponent[] components, float speed, float distance){
         this.caster = caster;
@@ -15,7 +16,7 @@ public class LaunchMissileComponent : ActionComponent{
     }
     public override void OnStart(){
         Missile missile = pool.Give();
-        missile.SetProperties(caster, components, speed, distance);
+        missile.SetProperties(caster, components, speed, distance, false);
         missile.Launch(caster.transform.position + offset, direction);
     }
     public override void SetCastingAction(Action action){

@@ -84,7 +84,7 @@ public class Pear : Unit, ILevelLayerOptions
         AnimationTriggerComponent pearComboAnimationStart = new AnimationTriggerComponent(this, "BackAttack", true, -1);
         AnimationTriggerComponent pearComboAnimationStop = new AnimationTriggerComponent(this, "BackAttack", false, -1);
         SearchExecuteComponent pearSweepReady = new SearchExecuteComponent(this, new ObjectPool<Splat>("PearSweepSplat", 5), 
-                                                                           new SectorSearchArea(3f, 180f), null, null, 1f, true, false, false, SearchExecuteComponent.Type.Fixed);
+                                                                           new SectorSearchArea(3f, Mathf.Deg2Rad * 180f), null, null, 1f, true, false, false, SearchExecuteComponent.Type.Fixed);
         SearchExecuteComponent pearSweep = new SearchExecuteComponent(pearSweepReady, new ActionEffect[]{new DamageEffect(25f, 1, false)}, null, true, true, SearchExecuteComponent.Type.Regular);
         SetFacingDirectionComponent twistAround = new SetFacingDirectionComponent(this, 180, false);
         SetFacingDirectionComponent twistBack = new SetFacingDirectionComponent(this, 180, true);
