@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -23,6 +24,24 @@ public class MenuTests
         Assert.Contains("LevelLabel: TwoFronts", screens[2]);
         Assert.DoesNotContain("Meadow", screens[2]);
         Assert.Contains("LevelLabel: Orchard (white)  <selected>", screens[3]);
+    }
+
+    [Fact]
+    public void TheSelectionStopsAtBothEndsAndTheListScrollsPastItsFiveSlots()
+    {
+        Host host = new Host();
+        for (int i = 1; i <= 7; i++)
+        {
+            host.Save("Level " + i, meadow);
+        }
+        string[] screens = Host.Screens(host.Run("scroll -10", "print", "scroll 100", "print", "scroll 10", "print", "scroll -100", "print"));
+
+        string[] Labels(string screen) => screen.Split('\n').Where(l => l.Contains("LevelLabel:")).ToArray();
+        Assert.EndsWith("<selected>", Labels(screens[0])[0]);
+        Assert.Equal(5, Labels(screens[1]).Length);
+        Assert.EndsWith("<selected>", Labels(screens[1])[4]);
+        Assert.Equal(Labels(screens[1]), Labels(screens[2]));
+        Assert.Equal(Labels(screens[0]), Labels(screens[3]));
     }
 
     [Fact]

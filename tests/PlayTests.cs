@@ -79,6 +79,18 @@ public class PlayTests
     }
 
     [Fact]
+    public void TheSecondaryDuringThePrimaryStrikesTheStabCombo()
+    {
+        string[] screens = Host.Screens(Duel().Run(new[] { "button Play", "frames 2" }.Concat(attack)
+            .Concat(new[] { "frames 3", "print", "mousedown 1", "frames 3", "mouseup 1", "frames 25", "print", "frames 20", "print" }).ToArray()));
+
+        Assert.Contains("Front: Combo", screens[0]);
+        Assert.Contains("action secondary combo (Execute)", Unit(screens[1], "Apple (player)"));
+        Assert.Contains("effect RectangularAttackSplat", screens[1]);
+        Assert.Contains("hearts 1/3", Unit(screens[2], "Apple (AI)"));
+    }
+
+    [Fact]
     public void AnAppleParriesAnAttackFromTheFront()
     {
         Host host = new Host();
