@@ -106,11 +106,12 @@ public class PlayTests
     {
         Host host = new Host();
         host.Save("Volley", Ground(-2, 10, 0, 2), "==", "Pear,0,0,0|Apple,6,0,1", "-1|-1|-1|-1", "-1");
-        string[] screens = Host.Screens(host.Run("button Play", "frames 2", "point 6 0", "mousedown 1", "frames 1", "mouseup 1", "frames 22", "print", "frames 30", "print"));
+        string[] screens = Host.Screens(host.Run("button Play", "frames 2", "point 6 0", "mousedown 1", "frames 1", "mouseup 1", "frames 22", "print", "frames 30", "print", "frames 30", "print"));
 
         Assert.Contains("effect PearSecondaryMissile", screens[0]);
         Assert.Contains("effect PearSecondaryMissileImpact", screens[1]);
         Assert.True(X(screens[1], "Apple (AI)") > 6.3f, Unit(screens[1], "Apple (AI)"));
+        Assert.DoesNotContain("effect Pear", screens[2]);
     }
 
     [Fact]

@@ -17,6 +17,7 @@ public class AnimatedEffect : PooledObject
 
     public override void OnGive()
     {
+        base.OnGive();
         anim.Play(startingAnimation);
     }
 
