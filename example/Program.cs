@@ -216,6 +216,8 @@ static class Program
                 Image mallet = (Image)Field(bar, "malletImage");
                 screen.Append(" hearts ").Append(hearts.Count(h => h.sprite.name == "HeartFull")).Append('/').Append(hearts.Count);
                 screen.Append(mallet.gameObject.activeSelf ? " " + mallet.sprite.name : "").Append(unit.dead ? " dead" : "").Append(unit.Stunned() ? " stunned" : "");
+                screen.Append(" facing ").Append(Heading(((FacingPivot[])Field(unit.pivotManager, "pivots"))[0].transform))
+                    .Append(" legs ").Append(Heading(((FacingPivot)Field(unit.pivotManager, "legPivot")).transform));
                 Animator arms = (Animator)Field(unit.animations, "armsAnimator");
                 screen.Append(" pose ").Append(arms.nextState ?? arms.currentState).Append(arms.triggers.Count > 0 ? " (" + string.Join(", ", arms.triggers) + ")" : "");
                 if (unit.CurrentAction != null)
@@ -237,6 +239,13 @@ static class Program
         {
             screen.AppendLine("editor cursor at " + Position(placement.transform.position));
         }
+    }
+
+    /// <summary>Where a pivot faces, in degrees clockwise from +z.</summary>
+    static string Heading(Transform pivot)
+    {
+        Vector3 forward = pivot.rotation * Vector3.forward;
+        return ((Math.Atan2(forward.x, forward.z) * 180 / Math.PI + 360) % 360).ToString("F0");
     }
 
     static string Position(Vector3 p)

@@ -43,14 +43,15 @@ public class PlayTests
         Assert.DoesNotContain("MustHaveOnePlayer", refused[1]);
 
         host = Duel();
-        string[] screens = Host.Screens(host.Run("button Play", "frames 2", "hold W", "frames 20", "release W", "frames 20", "print",
+        string[] screens = Host.Screens(host.Run("button Play", "frames 2", "hold W", "frames 20", "print", "release W", "frames 20", "print",
             "point 2 0", "mousedown 0", "frames 10", "print", "mouseup 0", "frames 60",
             "point 0 2", "mousedown 1", "frames 1", "mouseup 1", "frames 5", "print"));
         Assert.Contains("GameUI  [page]", screens[0]);
-        Assert.Matches(@"unit Apple \(player\) at \(1\.\d, 1\.\d\)", screens[0]);
-        Assert.Contains("action primary (Channel)", Unit(screens[1], "Apple (player)"));
-        Assert.Contains("effect AppleAttackSplat", screens[1]);
-        Assert.Contains("action secondary (Execute)", Unit(screens[2], "Apple (player)"));
+        Assert.Contains("legs 45", Unit(screens[0], "Apple (player)"));
+        Assert.Matches(@"unit Apple \(player\) at \(1\.\d, 1\.\d\)", screens[1]);
+        Assert.Contains("action primary (Channel)", Unit(screens[2], "Apple (player)"));
+        Assert.Contains("effect AppleAttackSplat", screens[2]);
+        Assert.Contains("action secondary (Execute)", Unit(screens[3], "Apple (player)"));
     }
 
     [Fact]
@@ -97,7 +98,7 @@ public class PlayTests
         host.Save("Guard", Ground(-4, 6, 0, 2), "==", "Apple,0,0,0|Apple,2,0,6", "-1|-1|-1|-1", "-1");
         string screen = Host.Screens(host.Run(new[] { "button Play", "frames 2" }.Concat(attack).Concat(new[] { "frames 30", "print" }).ToArray()))[0];
 
-        Assert.Contains("hearts 3/3 pose Parry", Unit(screen, "Apple (AI)"));
+        Assert.Matches("hearts 3/3 .* pose Parry", Unit(screen, "Apple (AI)"));
         Assert.Contains("pose GetParried", Unit(screen, "Apple (player)"));
     }
 

@@ -1,11 +1,10 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// A circle around the position; its radius grows with the normalized time.
 /// </summary>
 [System.Serializable]
-public class CircularSearchArea : ISearchArea
+public class CircularSearchArea : SearchArea
 {
     [SerializeField]
     private float radius;
@@ -15,24 +14,12 @@ public class CircularSearchArea : ISearchArea
         this.radius = radius;
     }
 
-    public List<Unit> GetTargets(Vector3 position, Vector3 direction, float normalizedTime)
+    protected override bool Contains(Vector3 offset, Vector3 direction, float normalizedTime, float unitRadius)
     {
-        List<Unit> targets = Main.FilterEnemies(U => Contains(U, position, normalizedTime));
-        if (Contains(Main.player, position, normalizedTime))
-        {
-            targets.Add(Main.player);
-        }
-        return targets;
+        return offset.magnitude <= radius * normalizedTime + unitRadius;
     }
 
-    private bool Contains(Unit U, Vector3 position, float normalizedTime)
-    {
-        Vector3 offset = U.GetPosition() - position;
-        offset.y = 0f;
-        return U.LoadedForPlay && !U.dead && offset.magnitude <= radius * normalizedTime + U.GetCollisionAgent().GetColliderRadius();
-    }
-
-    public void PlaceSplat(Splat splat, Vector3 casterPosition, Vector3 offset, Vector3 direction, Transform follow)
+    public override void PlaceSplat(Splat splat, Vector3 casterPosition, Vector3 offset, Vector3 direction, Transform follow)
     {
         splat.Place(casterPosition + offset, Quaternion.LookRotation(direction, Vector3.up), radius, follow);
     }

@@ -1,11 +1,10 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// A sector of a circle around the position, centred on the direction, angle in radians.
 /// Over the normalized time it sweeps open from its right edge to its left.
 /// </summary>
-public class SectorSearchArea : ISearchArea
+public class SectorSearchArea : SearchArea
 {
     private float radius;
     private float angle;
@@ -16,26 +15,9 @@ public class SectorSearchArea : ISearchArea
         this.angle = angle;
     }
 
-    public List<Unit> GetTargets(Vector3 position, Vector3 direction, float normalizedTime)
+    protected override bool Contains(Vector3 offset, Vector3 direction, float normalizedTime, float unitRadius)
     {
-        List<Unit> targets = Main.FilterEnemies(U => Contains(U, position, direction, normalizedTime));
-        if (Contains(Main.player, position, direction, normalizedTime))
-        {
-            targets.Add(Main.player);
-        }
-        return targets;
-    }
-
-    private bool Contains(Unit U, Vector3 position, Vector3 direction, float normalizedTime)
-    {
-        if (!U.LoadedForPlay || U.dead)
-        {
-            return false;
-        }
-        Vector3 offset = U.GetPosition() - position;
-        offset.y = 0f;
         float distance = offset.magnitude;
-        float unitRadius = U.GetCollisionAgent().GetColliderRadius();
         if (distance > radius + unitRadius)
         {
             return false;
@@ -53,7 +35,7 @@ public class SectorSearchArea : ISearchArea
         return offsetAngle <= angle / 2f && offsetAngle >= angle / 2f - angle * normalizedTime;
     }
 
-    public void PlaceSplat(Splat splat, Vector3 casterPosition, Vector3 offset, Vector3 direction, Transform follow)
+    public override void PlaceSplat(Splat splat, Vector3 casterPosition, Vector3 offset, Vector3 direction, Transform follow)
     {
         splat.Place(casterPosition + offset, Quaternion.LookRotation(direction, Vector3.up), radius, follow);
     }
