@@ -195,7 +195,7 @@ static class Program
                 for (int x = minX; x <= maxX; x += 2)
                 {
                     char cell = ' ';
-                    foreach (LevelLayerObject b in blocks.Where(b => Level.Vector3ToInt(new Vector3(Mathf.Round(b.transform.position.x / 2) * 2, 0, Mathf.Round(b.transform.position.z / 2) * 2)) == new Vector3Int(x, 0, z)))
+                    foreach (LevelLayerObject b in blocks.Where(b => LevelEditor.GetTerrainPosition(b.GetComponent<Unit>()?.GetPosition() ?? b.transform.position) == new Vector3Int(x, 0, z)))
                     {
                         char mark = b is Unit u ? (u.isPlayer ? '@' : b.name[0]) : b is TerrainObject ? char.ToLower(b.name[0]) : '#';
                         cell = char.IsLower(cell) || cell == ' ' || mark == '@' ? mark : cell;

@@ -57,7 +57,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => values[name] = value;
         public void SetColor(string name, Color value) => values[name] = value;
         public void SetTexture(string name, Texture value) => values[name] = value;
-        public float GetFloat(string name) => values.TryGetValue(name, out object v) && v is float f ? f : 0f;
         public Texture GetTexture(string name) => values.TryGetValue(name, out object v) ? v as Texture : null;
 
         internal void CopyFrom(MaterialPropertyBlock other)
