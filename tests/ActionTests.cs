@@ -101,4 +101,17 @@ public class ActionTests
         Assert.DoesNotContain(EngineHost.SceneObjects(), o => o.activeInHierarchy && o.name == "AppleAttackSplat");
         level.UnloadForPlay();
     }
+
+    [Fact]
+    public void AFadingSplatFadesItsFillOverHalfASecondAndItsOutlineFaster()
+    {
+        Splat splat = new ObjectPool<Splat>("AppleAttackSplat", 1).Give();
+        splat.StartFade();
+        EngineHost.RunFrames(6);
+
+        Assert.Equal(0.8f, splat.transform.Find("Sprite").GetComponent<SpriteRenderer>().color.a, 2);
+        Assert.Equal(0.2f, splat.transform.Find("Base").GetComponent<SpriteRenderer>().color.a, 2);
+        EngineHost.RunFrames(25);
+        Assert.False(splat.gameObject.activeSelf);
+    }
 }

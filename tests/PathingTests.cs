@@ -55,6 +55,16 @@ public class PathingTests
     }
 
     [Fact]
+    public void ALeadingAttackAimsWhereAPushedPlayerSlidesTo()
+    {
+        Level level = Yard();
+        Main.player.GetCollisionAgent().AddVelocity(new Vector3(10, 0, 0));
+
+        Assert.Equal(0.8f, TargetLibrary.TargetPlayer(0.1f).x, 3);
+        level.UnloadForPlay();
+    }
+
+    [Fact]
     public void ScoresWeighTheirEntriesAndABehaviourFollowsItsBestValidStrategy()
     {
         Assert.Equal(0.375f, AIScore.Score(0.5f, new AIScoreEntry(1f, 3f), new AIScoreEntry(0f, 1f)), 3);

@@ -113,6 +113,12 @@ public class PlayTests
         Assert.Contains("effect PearSecondaryMissileImpact", screens[1]);
         Assert.True(X(screens[1], "Apple (AI)") > 6.3f, Unit(screens[1], "Apple (AI)"));
         Assert.DoesNotContain("effect Pear", screens[2]);
+
+        Host cover = new Host();
+        cover.Save("Cover", Ground(-2, 10, 0, 2), "Wall,4,0", "Pear,0,0,0|Apple,6,0,1", "-1|-1|-1|-1", "-1");
+        string behindWall = Host.Screens(cover.Run("button Play", "frames 2", "point 6 0", "mousedown 1", "frames 1", "mouseup 1", "frames 52", "print"))[0];
+        Assert.DoesNotContain("effect PearSecondaryMissile", behindWall);
+        Assert.Equal(6f, X(behindWall, "Apple (AI)"));
     }
 
     [Fact]

@@ -208,7 +208,7 @@ public class CollisionAgent
     /// <summary>
     /// Determines the expected travel distance.
     /// </summary>
-    public Vector3 ExpectedTravel(float time) => velocity * Mathf.Max(0, velocity.magnitude * time - deceleration * time*time/2);
+    public Vector3 ExpectedTravel(float time) => velocity.normalized * Mathf.Max(0, velocity.magnitude * time - deceleration * time*time/2);
 
     /// <summary>
     /// Used to clear velocity when an object is not ready to be moved by velocity.

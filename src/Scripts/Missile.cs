@@ -63,6 +63,10 @@ public class Missile : PooledObject, IParryable
                 Recycle();
             }
         }
+        else if (stopOnWalls && ((1 << other.gameObject.layer) & LayerLibrary.wallLayer) != 0)
+        {
+            Recycle();
+        }
     }
     private void OnLaunch()
     {
