@@ -75,7 +75,7 @@ public class AppleAI{
     }
 
     public static InputSource CreateAI(Unit caster, AppleAI.Type type){
-        return new EasedInputSource(AppleAI.CreateAIHelper(caster, type), 10f);
+        return new EasedInputSource(AppleAI.CreateAIHelper(caster, type), Main.easedInputSourceAcceleration);
     }
     private static bool SecondaryComboCondition(Unit caster){
         return caster.CanSecondaryCombo() && caster.PrimaryAction.CheckStageType(ActionStage.Type.Cooldown);

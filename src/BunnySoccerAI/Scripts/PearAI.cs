@@ -94,7 +94,7 @@ public class PearAI{
     }
 
     public static InputSource CreateAI(Unit caster, PearAI.Type type){
-        return new EasedInputSource(PearAI.CreateAIHelper(caster, type), 10f);
+        return new EasedInputSource(PearAI.CreateAIHelper(caster, type), Main.easedInputSourceAcceleration);
     }
     public static InputSource CreateAIHelper(Unit caster, PearAI.Type type){
         var attack = new Strategy("Attack", 

@@ -81,12 +81,12 @@ public class Pathing : MonoBehaviour
         List<Blocker> walls = new List<Blocker>();
         HashSet<Vector3Int> emptySpacesAdded = new HashSet<Vector3Int>();
 
-        foreach (Vector3Int V in level.layers[1].Keys)
+        foreach (Vector3Int V in level.layers[(int)Level.Layer.Walls].Keys)
         {
             walls.Add(new Blocker(V.x, V.z, 2, 2));
         }
 
-        foreach (Vector3Int V in level.layers[0].Keys)
+        foreach (Vector3Int V in level.layers[(int)Level.Layer.Terrain].Keys)
         {
             TryAddEmptySpaceBlocker(level, new Vector3Int(V.x + 2, V.y, V.z), walls, emptySpacesAdded);
             TryAddEmptySpaceBlocker(level, new Vector3Int(V.x - 2, V.y, V.z), walls, emptySpacesAdded);
@@ -95,9 +95,9 @@ public class Pathing : MonoBehaviour
         }
 
         Vector3Int playerPos = Vector3Int.zero;
-        foreach (Vector3Int V in level.layers[2].Keys)
+        foreach (Vector3Int V in level.layers[(int)Level.Layer.Units].Keys)
         {
-            if (((ILevelLayerOptions)(object)level.layers[2][V]).GetCurrentOption() == 0)
+            if (((ILevelLayerOptions)level.layers[(int)Level.Layer.Units][V]).GetCurrentOption() == 0)
             {
                 playerPos = V;
             }
@@ -108,7 +108,7 @@ public class Pathing : MonoBehaviour
 
     private void TryAddEmptySpaceBlocker(Level level, Vector3Int V, List<Blocker> walls, HashSet<Vector3Int> emptySpacesAdded)
     {
-        if (!level.layers[0].ContainsKey(V) && !emptySpacesAdded.Contains(V))
+        if (!level.layers[(int)Level.Layer.Terrain].ContainsKey(V) && !emptySpacesAdded.Contains(V))
         {
             if(V.x > baseCorner.x && V.z > baseCorner.z && V.x < maxCorner.x && V.z < maxCorner.z)
             {

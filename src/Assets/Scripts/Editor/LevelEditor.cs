@@ -28,7 +28,7 @@ public class LevelEditor : UIPage
     {
         currentPos = GetTerrainPosition(InputLibrary.MouseGroundPosition());
         blockPlacementVisual.transform.position = currentPos;
-        if (currentLevel.layers[1].ContainsKey(currentPos))
+        if (currentLevel.layers[(int)Level.Layer.Walls].ContainsKey(currentPos))
             blockPlacementVisual.transform.position += Vector3Int.up * 2;
 
         if (!optionsDialog.gameObject.activeSelf && Input.GetMouseButton(0))

@@ -233,10 +233,10 @@ public class LevelIO
 
         //Read rest of file
         StreamReader reader = new StreamReader(path);
-        for (int i = 0, line = System.Enum.GetNames(typeof(Level.Layer)).Length; i < line; i++)
+        for (int i = 0, layerCount = System.Enum.GetNames(typeof(Level.Layer)).Length; i < layerCount; i++)
         {
             restOfFile += reader.ReadLine();
-            if (i < line - 1)
+            if (i < layerCount - 1)
                 restOfFile += "\n";
         }
         reader.Close();
