@@ -23,10 +23,10 @@ public class RadialAttackSplat : Splat
         base.OnGive();
         sr.SetPropertyBlock(null);
         sr.material = circularFillMaterial;
-        MaterialPropertyBlock mbp = new MaterialPropertyBlock();
-        mbp.SetFloat("_FillAmount", 0);
-        mbp.SetTexture("_MainTex", phaseSprites[0].texture);
-        sr.SetPropertyBlock(mbp);
+        MaterialPropertyBlock mpb = new MaterialPropertyBlock();
+        mpb.SetFloat("_FillAmount", 0);
+        mpb.SetTexture("_MainTex", phaseSprites[0].texture);
+        sr.SetPropertyBlock(mpb);
     }
 
     protected override void OnAdvancePhase()
@@ -36,11 +36,11 @@ public class RadialAttackSplat : Splat
         {
             sr.SetPropertyBlock(null);
             sr.material = radialFillMaterial;
-            MaterialPropertyBlock mbp = new MaterialPropertyBlock();
-            mbp.SetFloat("_Angle", (180 - angle)/2);
-            mbp.SetFloat("_Arc1", 360);
-            mbp.SetTexture("_MainTex", phaseSprites[PhaseIndex].texture);
-            sr.SetPropertyBlock(mbp);
+            MaterialPropertyBlock mpb = new MaterialPropertyBlock();
+            mpb.SetFloat("_Angle", (180 - angle)/2);
+            mpb.SetFloat("_Arc1", 360);
+            mpb.SetTexture("_MainTex", phaseSprites[PhaseIndex].texture);
+            sr.SetPropertyBlock(mpb);
         }
     }
 

@@ -526,11 +526,8 @@ public class Unit : LevelLayerObject, IParryable, IHaveCollisionAgent, IGiveAIIn
                     {
                         if (animations != null)
                         {
-                            if (animations != null)
-                            {
-                                animations.SwitchTo(interrupts.Peek().animationName, true);
-                                animations.SwitchTo(interrupts.Peek().animationName, false);
-                            }
+                            animations.SwitchTo(interrupts.Peek().animationName, true);
+                            animations.SwitchTo(interrupts.Peek().animationName, false);
                         }
                     }
                 }
@@ -941,7 +938,7 @@ public class Unit : LevelLayerObject, IParryable, IHaveCollisionAgent, IGiveAIIn
         }
     }
 
-    public void SwitchToAI(int materialsIndex = -1)
+    public void SwitchToAI(int difficulty = -1)
     {
         isPlayer = false;
         CurrentInput = defaultInput;
@@ -949,11 +946,11 @@ public class Unit : LevelLayerObject, IParryable, IHaveCollisionAgent, IGiveAIIn
         speed /= 2f;
         if (materials != null)
         {
-            materials.SetAIMaterial(materialsIndex);
+            materials.SetAIMaterial(difficulty);
         }
     }
 
-    public void AddStun(float stunDuration = 0.75f)
+    public void AddStun(float stunDuration = stunDamageDuration)
     {
         hpBar.ShowStun();
         AddInterrupt(new Interrupt("Stun", stunDuration), Interrupt.stunPriority);

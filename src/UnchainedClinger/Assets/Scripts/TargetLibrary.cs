@@ -7,8 +7,8 @@ public class TargetLibrary {
 			+ new Vector3(Random.value, 0f, Random.value) * jitterRange;
 	}
 	public static Vector3 TargetSecondaryForBackstab(Unit caster, float sideRange = 2f) {
-		Vector3 awayPos = Main.player.GetPosition() - caster.transform.position;
-		return Main.player.GetPosition() + Vector3.Cross(awayPos, Vector3.up).normalized * (Random.value < 0.5f ? 1 : -1) * sideRange;
+		Vector3 toPlayer = Main.player.GetPosition() - caster.transform.position;
+		return Main.player.GetPosition() + Vector3.Cross(toPlayer, Vector3.up).normalized * (Random.value < 0.5f ? 1 : -1) * sideRange;
 	}
 	public static Vector3 PlayerPos() {
 		return Main.player.GetPosition();
@@ -40,8 +40,7 @@ public class TargetLibrary {
 	public static Vector3 SurroundMovementVector(AIStatus status) {
 		Vector3 pressureVector = SurroundPressureVector(status.caster);
 		Vector3 tangent = Vector3.Cross(status.caster.transform.position - Main.player.GetPosition(), Vector3.up).normalized;
-		var result = Vector3.Dot(pressureVector, tangent) * tangent;
-		return result;
+		return Vector3.Dot(pressureVector, tangent) * tangent;
 	}
 	public static Vector3 StayAtRangeSurround(AIStatus status, float range = 6f, float buffer = 0.33f) {
 		Vector3 basic = StayAtRange(status, range, buffer);

@@ -67,11 +67,11 @@ public class Pear : Unit, ILevelLayerOptions
         });
 
         //Secondary Action
-        MissileComponent[] missileArr1 = new MissileComponent[]{
+        MissileComponent[] missileComponents = new MissileComponent[]{
             new DelayedExplosionMissileComponent(new ObjectPool<AnimatedEffect>("PearSecondaryMissileImpact", 5), 0, 17, 0.05f, new CircularSearchArea(1.5f))
         };
         AnimationTriggerComponent pearAttackAnimation = new AnimationTriggerComponent(this, "Missile", false, -1);
-        ActionComponent pearFireMissile = new LaunchMissileComponent(this, new ObjectPool<Missile>("PearSecondaryMissile", 5), missileArr1, 10, 8);
+        ActionComponent pearFireMissile = new LaunchMissileComponent(this, new ObjectPool<Missile>("PearSecondaryMissile", 5), missileComponents, 10, 8);
         ActionComponent pearPullback = new MoveComponent(transform, -(secondaryMoveDistance / secondaryMoveTime), secondaryMoveTime, 0f, true, false);
         SecondaryAction = new Action(this, new ActionStage[]{
             new ActionStage(ActionStage.Type.Execute, secondaryDelay, pearAttackAnimation),
