@@ -40,7 +40,7 @@ public class SelectableList : MonoBehaviour
             }
         }
         UpdateSelectablePositions();
-        if (selectables.Count > 0) selected = selectables[selectorIndex + slotOffset];
+        selected = selectables.Count > 0 ? selectables[selectorIndex + slotOffset] : null;
     }
 
     public void Setup(List<Selectable> selectables)

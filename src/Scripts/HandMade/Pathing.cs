@@ -236,7 +236,7 @@ public class Pathing : MonoBehaviour
     {
         if(debugMiddleClick && Input.GetMouseButtonDown(2))
         {
-            GetPath(Main.player.transform.position, InputLibrary.MouseGroundPosition(), Main.player.GetCollisionAgent().GetColliderRadius(), null, true);
+            GetPath(Main.player.transform.position, InputLibrary.MouseGroundPosition(), Main.player.GetCollisionAgent().GetColliderRadius(), null, false, true);
         }
     }
 
@@ -249,9 +249,10 @@ public class Pathing : MonoBehaviour
 
         if (path.Count > 1)
         {
-            if (path[0].PositionIsBetween(source, path[1]))
+            int first = reverse ? path.Count - 1 : 0;
+            if (path[first].PositionIsBetween(source, path[reverse ? first - 1 : 1]))
             {
-                path.RemoveAt(0);
+                path.RemoveAt(first);
             }
         }
 

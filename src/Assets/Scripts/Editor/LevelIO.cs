@@ -19,7 +19,7 @@ public class LevelIO
             return null;
         }
 
-        StreamReader reader = new StreamReader(path);
+        using StreamReader reader = new StreamReader(path);
         Level level = new Level();
 
         level.name = assetName;

@@ -35,8 +35,8 @@ public class LevelMenu : UIPage
 
         foreach (string levelName in levelNames.ToList())
         {
-            levelNames.Add(levelName);
             Level newLevel = LoadLevel(levelName);
+            levelNames.Add(levelName);
             if (newLevel != null)
                 selectables.Add(newLevel);
         }

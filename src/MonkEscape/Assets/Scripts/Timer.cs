@@ -31,7 +31,7 @@ public class Timer
     private void UpdateHelper(float CDR, float deltaTime)
     {
         if (currentTime - deltaTime * CDR < 0){
-            remainder = Mathf.Max(0, deltaTime - currentTime);
+            remainder = Mathf.Max(0, deltaTime * CDR - currentTime);
         } else{
             remainder = 0;
         }
@@ -54,7 +54,7 @@ public class Timer
 
     public float GetTimeRatio()
     {
-        return currentTime / (maxTime + randomizationRange);
+        return currentTime / (maxTime * (1 + randomizationRange));
     }
 
     public void Activate(bool useRemainder = false)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class TargetLibrary {
 	public static Vector3 TargetAwayFromPlayer(Unit caster, float jitterRange) {
 		return caster.transform.position + (caster.transform.position - Main.player.GetPosition()) 
-			+ new Vector3(Random.value, 0f, Random.value) * jitterRange;
+			+ new Vector3(Random.Range(-jitterRange, jitterRange), 0f, Random.Range(-jitterRange, jitterRange));
 	}
 	public static Vector3 TargetSecondaryForBackstab(Unit caster, float sideRange = 2f) {
 		Vector3 toPlayer = Main.player.GetPosition() - caster.transform.position;
@@ -52,7 +52,7 @@ public class TargetLibrary {
 		}
 	}
 	public static Vector3 TargetPlayerWithJitter(float jitterRange) {
-		return Main.player.GetPosition() + new Vector3(Random.value, 0f, Random.value) * jitterRange;
+		return Main.player.GetPosition() + new Vector3(Random.Range(-jitterRange, jitterRange), 0f, Random.Range(-jitterRange, jitterRange));
 	}
 	public static Vector3 GetClosestPathable(Unit caster, Vector3 pos) {
 		return Pathing.instance.GetClosestPoint(pos, caster.GetCollisionAgent().GetColliderRadius()).pos;
